@@ -17,7 +17,7 @@ public partial class TriggerChallengeClientSystem : SystemBase
                 return string.Empty;
                 
             case ChallengeType.ParkourCourse:
-                return $"Parkour course challenge active!";
+                return "Parkour course challenge active!";
             default:
                 return string.Empty;
         }
